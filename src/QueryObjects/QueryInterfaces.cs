@@ -1,0 +1,14 @@
+using GALRENO.Persistence.ORMetadata;
+
+namespace GALRENO.Persistence.QueryObjects
+{
+	public interface ISqlStatement 
+	{
+		string GetSql();
+	}
+
+	public interface ISearchCondition 
+	{
+		string GetSearchConditionSql();
+	}
+}

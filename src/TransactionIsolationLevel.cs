@@ -1,0 +1,11 @@
+namespace GALRENO.Persistence
+{
+	public enum TransactionIsolationLevel
+	{
+		Chaos,
+		ReadUncommitted,
+		ReadCommitted,
+		RepeatableRead,
+		Serializable
+	}
+}
