@@ -1098,7 +1098,7 @@ namespace GALRENO.Persistence
 
 			foreach (ObjectReference objRef in parentClassMap.ObjectReferences)
 			{
-				if (objRef.AutoLoadingBehaviour == AutoLoadingBehaviour.AutoLoad)
+				if (objRef.AutoLoadingBehaviour == ObjectReferenceAutoLoadingBehaviour.LoadOnParentDetailRetrieve)
 				{
 					RetrieveChildObjectReference(parentObj, parentClassMap, parentType, objRef);
 				}

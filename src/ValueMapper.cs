@@ -1,5 +1,6 @@
 using System;
 using GALRENO.UniformAppServices;
+using LogService = GALRENO.UniformAppServices.LogService;
 using GALRENO.Persistence.ORMetadata;
 
 namespace GALRENO.Persistence

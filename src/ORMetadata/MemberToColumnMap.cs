@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using System.Xml;
 using GALRENO.UniformAppServices;
 using System.Reflection;
-using GALRENO.UniformAppServices.XML;
 
 namespace GALRENO.Persistence.ORMetadata
 {

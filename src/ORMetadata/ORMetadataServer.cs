@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using GALRENO.UniformAppServices;
+using LogService = GALRENO.UniformAppServices.LogService;
 using GALRENO.UniformAppServices.XmlRepository;
 using GALRENO.Persistence.ORMetadata.Configuration;
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using GALRENO.UniformAppServices;
-using GALRENO.UniformAppServices.Data;
 
 namespace GALRENO.Persistence.ORMetadata
 {
