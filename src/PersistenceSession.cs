@@ -299,6 +299,7 @@ namespace GALRENO.Persistence
 			if (m_transaction != null)
 			{
 				m_transaction.Rollback();
+				m_transaction = null;
 				ProcessScopedLog.Debug("Transaction Aborted.");
 			}
 			else
@@ -318,6 +319,7 @@ namespace GALRENO.Persistence
 			if (m_transaction != null)
 			{
 				m_transaction.Commit();
+				m_transaction = null;
 			}
 			m_bInTransaction = false;
 			ProcessScopedLog.Debug("Transaction Commited.");

@@ -83,7 +83,7 @@ namespace GALRENO.Persistence
 		}
 
 
-		public string BuildChildSelectQueryFromParent(object parentDomainObject,
+		public static string BuildChildSelectQueryFromParent(object parentDomainObject,
 			ObjectReference objectRef, SelectStatementColumnList selectColumns)
 		{    
 			///////////////////////////////////////////////////////////////////////////////////

@@ -131,21 +131,17 @@ namespace GALRENO.Persistence.ORMetadata
 			{
 				return (AggregateTable[])m_lstAggregateTables.ToArray(typeof(AggregateTable));
 			}
-			// Replaces the list and takes RootTableName from the flagged table. If several are
-			// flagged the last wins; if none is flagged the previous root name stays. A null array
-			// throws.
+			// Replaces the list and its index and takes RootTableName from the flagged table. If
+			// several are flagged the last wins; if none is flagged the previous root name stays. A
+			// null array throws.
 			set
 			{
 				this.m_lstAggregateTables.Clear();
+				this.m_htAggregateTableIndexes.Clear();
 
 				for(int i=0; i<value.Length; i++)
 				{
-					this.m_lstAggregateTables.Add(value[i]);
-
-					if(value[i].IsRootTable == true)
-					{
-						this.m_strRootTableName = value[i].TableName;
-					}
+					this.AddAggregateTableToMap(value[i]);
 				}
 			}
 
@@ -174,6 +170,7 @@ namespace GALRENO.Persistence.ORMetadata
 			set
 			{				
 				this.m_lstMemberMaps.Clear();
+				this.m_htMemberMapsByColumnName.Clear();
 
 				for(int i=0; i<value.Length; i++)
 				{
@@ -358,8 +355,7 @@ namespace GALRENO.Persistence.ORMetadata
 
 			foreach(MemberToColumnMap map in m_lstMemberMaps)
 			{
-				// Substring match: with read table ORDERS, maps on ORDERS_HIST are included too.
-				if(map.TableName.IndexOf(m_strReadTableName) >=0)
+				if(map.TableName == m_strReadTableName)
 				{
 					foundMemberMaps.Add(map);
 				}

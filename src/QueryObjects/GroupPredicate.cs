@@ -17,12 +17,12 @@ namespace GALRENO.Persistence.QueryObjects
         }
 
 
-        public string GetPredicateDynamicSQL()
+        public override string GetOperatorSQL()
         {
             string strPredicateSQL;
             string strQuantifier = null;
         
-            strPredicateSQL = base.GetPredicateDynamicSQL();
+            strPredicateSQL = base.GetOperatorSQL();
         
             switch(m_eGroupQuantifier)
             {

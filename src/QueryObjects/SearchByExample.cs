@@ -1,3 +1,5 @@
+using GALRENO.Persistence.ORMetadata;
+
 namespace GALRENO.Persistence.QueryObjects
 {
 	public class SearchByExample : ISearchCondition
@@ -23,9 +25,26 @@ namespace GALRENO.Persistence.QueryObjects
 
 		#region ISearchCondition Members
 
+		/// <summary>
+		/// One equality per read-table member that holds a value in the example object, joined by
+		/// AND; null when none holds one.
+		/// </summary>
 		public string GetSearchConditionSql()
 		{
-			return null;
+			ClassToDbMap classMap = ORMetadataServer.GetClassToDbMap(m_exampleObject.GetType());
+			Expression expression = new Expression();
+
+			foreach (MemberToColumnMap memberMap in classMap.GetReadTableMemberMaps())
+			{
+				string strValue = ValueMapper.ObjectValueToString(m_exampleObject, memberMap);
+				if (strValue != null)
+				{
+					expression.AppendBasicPredicate(memberMap.ColumnName, ValueComparisonOperator.EqualTo,
+						ValueMapper.SqlFormatInputValueForSelect(strValue, memberMap.SqlDataType));
+				}
+			}
+
+			return new SearchByExpression(expression).GetSearchConditionSql();
 		}
 
 		#endregion
