@@ -1,7 +1,6 @@
 // STAND-IN for the NullableTypes library, which is not served here. It holds only what
-// GALRENO.Persistence calls: INullable.IsNull, each type's Value and its constructor from the value
-// (the constructor without one gives a null value), NullableDateTime's conversion from DateTime,
-// and DBNullConvert.
+// GALRENO.Persistence calls: INullable.IsNull, and value types with Value and a constructor from
+// the value, whose default is null; NullableDateTime's conversion from DateTime; DBNullConvert.
 using System;
 
 namespace NullableTypes
@@ -14,51 +13,52 @@ namespace NullableTypes
 		bool IsNull {get;}
 	}
 
-	/// <summary>
-	/// The state the types below share: a value, or null.
-	/// </summary>
-	public abstract class NullableValue<T> : INullable
+	public struct NullableBinary : INullable
 	{
-		private T m_value;
+		private byte[] m_value;
 		private bool m_bNotNull;
 
-		protected NullableValue()
-		{
-		}
-
-		protected NullableValue(T value)
+		public NullableBinary(byte[] value)
 		{
 			m_value = value;
 			m_bNotNull = true;
 		}
 
-		public bool IsNull
+		public bool IsNull { get { return !m_bNotNull; } }
+
+		public byte[] Value { get { return m_value; } }
+	}
+
+	public struct NullableBoolean : INullable
+	{
+		private bool m_value;
+		private bool m_bNotNull;
+
+		public NullableBoolean(bool value)
 		{
-			get { return !m_bNotNull; }
+			m_value = value;
+			m_bNotNull = true;
 		}
 
-		public T Value
+		public bool IsNull { get { return !m_bNotNull; } }
+
+		public bool Value { get { return m_value; } }
+	}
+
+	public struct NullableDateTime : INullable
+	{
+		private DateTime m_value;
+		private bool m_bNotNull;
+
+		public NullableDateTime(DateTime value)
 		{
-			get { return m_value; }
+			m_value = value;
+			m_bNotNull = true;
 		}
-	}
 
-	public class NullableBinary : NullableValue<byte[]>
-	{
-		public NullableBinary() {}
-		public NullableBinary(byte[] value) : base(value) {}
-	}
+		public bool IsNull { get { return !m_bNotNull; } }
 
-	public class NullableBoolean : NullableValue<bool>
-	{
-		public NullableBoolean() {}
-		public NullableBoolean(bool value) : base(value) {}
-	}
-
-	public class NullableDateTime : NullableValue<DateTime>
-	{
-		public NullableDateTime() {}
-		public NullableDateTime(DateTime value) : base(value) {}
+		public DateTime Value { get { return m_value; } }
 
 		public static implicit operator NullableDateTime(DateTime value)
 		{
@@ -66,46 +66,116 @@ namespace NullableTypes
 		}
 	}
 
-	public class NullableDecimal : NullableValue<decimal>
+	public struct NullableDecimal : INullable
 	{
-		public NullableDecimal() {}
-		public NullableDecimal(decimal value) : base(value) {}
+		private decimal m_value;
+		private bool m_bNotNull;
+
+		public NullableDecimal(decimal value)
+		{
+			m_value = value;
+			m_bNotNull = true;
+		}
+
+		public bool IsNull { get { return !m_bNotNull; } }
+
+		public decimal Value { get { return m_value; } }
 	}
 
-	public class NullableDouble : NullableValue<double>
+	public struct NullableDouble : INullable
 	{
-		public NullableDouble() {}
-		public NullableDouble(double value) : base(value) {}
+		private double m_value;
+		private bool m_bNotNull;
+
+		public NullableDouble(double value)
+		{
+			m_value = value;
+			m_bNotNull = true;
+		}
+
+		public bool IsNull { get { return !m_bNotNull; } }
+
+		public double Value { get { return m_value; } }
 	}
 
-	public class NullableInt16 : NullableValue<short>
+	public struct NullableInt16 : INullable
 	{
-		public NullableInt16() {}
-		public NullableInt16(short value) : base(value) {}
+		private short m_value;
+		private bool m_bNotNull;
+
+		public NullableInt16(short value)
+		{
+			m_value = value;
+			m_bNotNull = true;
+		}
+
+		public bool IsNull { get { return !m_bNotNull; } }
+
+		public short Value { get { return m_value; } }
 	}
 
-	public class NullableInt32 : NullableValue<int>
+	public struct NullableInt32 : INullable
 	{
-		public NullableInt32() {}
-		public NullableInt32(int value) : base(value) {}
+		private int m_value;
+		private bool m_bNotNull;
+
+		public NullableInt32(int value)
+		{
+			m_value = value;
+			m_bNotNull = true;
+		}
+
+		public bool IsNull { get { return !m_bNotNull; } }
+
+		public int Value { get { return m_value; } }
 	}
 
-	public class NullableInt64 : NullableValue<long>
+	public struct NullableInt64 : INullable
 	{
-		public NullableInt64() {}
-		public NullableInt64(long value) : base(value) {}
+		private long m_value;
+		private bool m_bNotNull;
+
+		public NullableInt64(long value)
+		{
+			m_value = value;
+			m_bNotNull = true;
+		}
+
+		public bool IsNull { get { return !m_bNotNull; } }
+
+		public long Value { get { return m_value; } }
 	}
 
-	public class NullableSingle : NullableValue<float>
+	public struct NullableSingle : INullable
 	{
-		public NullableSingle() {}
-		public NullableSingle(float value) : base(value) {}
+		private float m_value;
+		private bool m_bNotNull;
+
+		public NullableSingle(float value)
+		{
+			m_value = value;
+			m_bNotNull = true;
+		}
+
+		public bool IsNull { get { return !m_bNotNull; } }
+
+		public float Value { get { return m_value; } }
 	}
 
-	public class NullableString : NullableValue<string>
+	public struct NullableString : INullable
 	{
-		public NullableString() {}
-		public NullableString(string value) : base(value) {}
+		private string m_value;
+		private bool m_bNotNull;
+
+		public NullableString(string value)
+		{
+			m_value = value;
+			m_bNotNull = true;
+		}
+
+		public bool IsNull { get { return !m_bNotNull; } }
+
+		public string Value { get { return m_value; } }
 	}
 }
 
