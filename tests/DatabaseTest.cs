@@ -35,6 +35,20 @@ namespace GALRENO.Persistence.Tests
 			return order;
 		}
 
+		/// <summary>
+		/// Order 1 with a value in each kind of column but REMARK and MEMO.
+		/// </summary>
+		protected static Order NewFilledOrder()
+		{
+			Order order = NewOrder(1, "O'Brien");
+			order.Price = new NullableDecimal(12.5m);
+			order.OrderDate = new DateTime(2024, 1, 31);
+			order.ShippedAt = new DateTime(2024, 1, 31, 13, 45, 0);
+			order.Shipped = new TrueFalseCharField("F");
+			order.HistoryNote = "history";
+			return order;
+		}
+
 		protected static OrderLine NewLine(int iLineId, int iOrderId, int iLineNo)
 		{
 			OrderLine line = new OrderLine();

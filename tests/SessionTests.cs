@@ -19,12 +19,7 @@ namespace GALRENO.Persistence.Tests
 		[Fact]
 		public void InsertedObjectComesBackWithItsMembersSet()
 		{
-			Order order = NewOrder(1, "O'Brien");
-			order.Price = new NullableDecimal(12.5m);
-			order.OrderDate = new NullableDateTime(new DateTime(2024, 1, 31));
-			order.ShippedAt = new DateTime(2024, 1, 31, 13, 45, 0);
-			order.Shipped = new TrueFalseCharField("F");
-			order.HistoryNote = "history";
+			Order order = NewFilledOrder();
 			Session.InsertObject(order);
 
 			Assert.Equal("!", order.U_VERSION);

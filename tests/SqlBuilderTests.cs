@@ -14,16 +14,12 @@ namespace GALRENO.Persistence.Tests
 		[Fact]
 		public void WriteSqlCoversRootAndCascadingTablesAndFormatsValues()
 		{
-			Order order = NewOrder(1, "O'Brien");
-			order.Price = new NullableDecimal(12.5m);
-			order.OrderDate = new DateTime(2024, 1, 31);
-			order.ShippedAt = new DateTime(2024, 1, 31, 13, 45, 0);
-			order.HistoryNote = "h";
+			Order order = NewFilledOrder();
 
 			string strInsert = SqlBuilder.BuildInsertSql(order, true);
 			Assert.StartsWith("BEGIN  INSERT INTO ORDERS (ID, NAME, REMARK, PRICE, ORDER_DATE, SHIPPED_AT, ACTIVE, SHIPPED, U_VERSION, CREATE_DATE, UPDATE_DATE)"
-				+ " VALUES (1, 'O''Brien', NULL, 12.5, TO_DATE('2024-01-31', 'YYYY-MM-DD'), TO_DATE('2024-01-31 13:45:00', 'YYYY-MM-DD HH24:MI:SS'), 'Y', NULL,", strInsert);
-			Assert.EndsWith(";  INSERT INTO ORDERS_HIST (ORDER_ID, HIST_NOTE) VALUES (1, 'h' ) ; END;", strInsert);
+				+ " VALUES (1, 'O''Brien', NULL, 12.5, TO_DATE('2024-01-31', 'YYYY-MM-DD'), TO_DATE('2024-01-31 13:45:00', 'YYYY-MM-DD HH24:MI:SS'), 'Y', 'F',", strInsert);
+			Assert.EndsWith(";  INSERT INTO ORDERS_HIST (ORDER_ID, HIST_NOTE) VALUES (1, 'history' ) ; END;", strInsert);
 
 			string strUpdate = SqlBuilder.BuildUpdateByPrimaryKeySql(order, false);
 			Assert.StartsWith("UPDATE ORDERS SET ID=1, NAME='O''Brien', REMARK=NULL", strUpdate);
