@@ -131,9 +131,9 @@ namespace GALRENO.Persistence.ORMetadata
 			{
 				return (AggregateTable[])m_lstAggregateTables.ToArray(typeof(AggregateTable));
 			}
-			// Replaces the list and its index and takes RootTableName from the flagged table. If
-			// several are flagged the last wins; if none is flagged the previous root name stays. A
-			// null array throws.
+			// Replaces the list and takes RootTableName from the flagged table. If several are
+			// flagged the last wins; if none is flagged the previous root name stays. A null array
+			// throws.
 			set
 			{
 				this.m_lstAggregateTables.Clear();
