@@ -425,7 +425,7 @@ namespace GALRENO.Persistence
 				// tx connection and a transaction is active.  This occurs when
 				// we are inserting/updating/deleting and then wish to retrieve
 				// using the same connection.
-				if (m_bUseTransactionalConnectionForRetrieval)
+				if (m_bUseTransactionalConnectionForRetrieval && m_transaction != null)
 				{
 					objResult = OleDbHelper.ExecuteScalar(m_transaction, CommandType.Text, strSql);
 				}
@@ -734,7 +734,7 @@ namespace GALRENO.Persistence
 			object obj = null;
 			try
 			{
-                if (this.m_bUseTransactionalConnectionForRetrieval)
+                if (this.m_bUseTransactionalConnectionForRetrieval && m_transaction != null)
                 {
                     adoReader = OleDbHelper.ExecuteReader(m_transaction, CommandType.Text, strSql);
                 }
@@ -931,7 +931,7 @@ namespace GALRENO.Persistence
 			ArrayList lstResults = new ArrayList();
 			try
 			{
-				if(m_bUseTransactionalConnectionForRetrieval)
+				if(m_bUseTransactionalConnectionForRetrieval && m_transaction != null)
 				{
 					adoReader = OleDbHelper.ExecuteReader(m_transaction, CommandType.Text, strSql);
 				}

@@ -65,5 +65,18 @@ namespace GALRENO.Persistence.Tests
 			Assert.Equal("Uncommitted", ((Order)Session.RetrieveObject("SELECT * FROM ORDERS", typeof(Order))).Name);
 			Assert.Equal(1, Session.SelectCountEx("SELECT COUNT(*) FROM ORDERS"));
 		}
+
+		[Fact]
+		public void TransactionalRetrievalWithNoTransactionOpenReadsCommittedRows()
+		{
+			Session.UseTransactionalConnectionForRetrieval = true;
+			Session.InsertObject(NewOrder(1, "Before"));
+			Assert.Equal("Before", ((Order)Session.RetrieveObject("SELECT * FROM ORDERS", typeof(Order))).Name);
+			Session.BeginTransaction();
+			Session.InsertObject(NewOrder(2, "After"));
+			Session.CommitTransaction();
+			Assert.Equal(2, Session.RetrieveObjectList("SELECT * FROM ORDERS", typeof(Order)).Count);
+			Assert.Equal(2, Session.SelectCountEx("SELECT COUNT(*) FROM ORDERS"));
+		}
 	}
 }
