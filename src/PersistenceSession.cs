@@ -526,6 +526,7 @@ namespace GALRENO.Persistence
 			}
 
 			string strSql = null;
+			bool bOwnTransaction = (m_transaction == null);
 			if (obj is IHasRowLevelAuditing)
 			{
 				RowLevelAuditor.AuditUpdate((IHasRowLevelAuditing)obj);
@@ -556,10 +557,20 @@ namespace GALRENO.Persistence
 				{
 					OleDbHelper.ExecuteNonQuery(this.getTransactionalConnection, CommandType.Text, strSql);
 				}
+
+				// A transaction begun above to lock the versioned row is this call's own.
+				if (bOwnTransaction && m_transaction != null)
+				{
+					this.CommitTransaction();
+				}
 			}
 			catch (Exception ex)
 			{
 				logErrorSql(strSql, ex); 
+				if (bOwnTransaction && m_transaction != null)
+				{
+					this.RollbackTransaction();
+				}
 				throw;
 			}
 		}

@@ -91,6 +91,10 @@ namespace GALRENO.Persistence.Tests
 			Assert.Equal("New", back.Name);
 			Assert.Equal("\"", back.U_VERSION);
 			Assert.False(back.UpdateDate.IsNull);
+
+			back.Name = "Newer";
+			Session.UpdateObject(back);
+			Assert.Equal("Newer", retrieveOrder(Session, 1).Name);
 		}
 
 		[Fact]
@@ -105,6 +109,7 @@ namespace GALRENO.Persistence.Tests
 			using (PersistenceSession other = new PersistenceSession(DATABASE_ID))
 			{
 				Assert.Contains("changed by another user", Assert.Throws<PersistenceException>(() => other.UpdateObject(stale)).Message);
+				Session.UpdateObject(retrieveOrder(Session, 1));
 			}
 			using (PersistenceSession other = new PersistenceSession(DATABASE_ID))
 			{
