@@ -116,7 +116,7 @@ namespace GALRENO.Persistence.QueryObjects
 				}
 				else
 				{
-					strExpressionSql += " " + i_expression.GetExpressionSql() + " ";
+					strExpressionSql += " (" + i_expression.GetExpressionSql() + ") ";
 				}
             }
 
