@@ -43,15 +43,21 @@ namespace GALRENO.Persistence.QueryObjects
 			if (m_lstGroupBys.Count > 0)
 			{
 				strGroupBySqlClause = "GROUP BY ";
+				string strHavingSql = null;
 
 				foreach (GroupBy grp in m_lstGroupBys)
 				{
+					if (strGroupBySqlClause != "GROUP BY ")
+					{
+						strGroupBySqlClause += ", ";
+					}
 					 strGroupBySqlClause += grp.ColumnName + " ";
 					if (grp.HavingSql != null)
 					{
-						strGroupBySqlClause += "HAVING " + grp.HavingSql + " ";
+						strHavingSql += (strHavingSql == null ? "HAVING " : "AND ") + grp.HavingSql + " ";
 					}
 				}
+				strGroupBySqlClause += strHavingSql;
 			}
 			return strGroupBySqlClause;
 		}
