@@ -25,6 +25,9 @@ namespace GALRENO.Persistence.Tests
 			Assert.StartsWith("UPDATE ORDERS SET ID=1, NAME='O''Brien', REMARK=NULL", strUpdate);
 			Assert.EndsWith(" WHERE ID=1 ", strUpdate);
 			Assert.DoesNotContain("ORDERS_HIST", strUpdate);
+			order.Id = new NullableInt32();
+			Assert.Throws<ORMetadataException>(() => SqlBuilder.BuildUpdateByPrimaryKeySql(order, false));
+			order.Id = new NullableInt32(1);
 
 			Assert.Equal("DELETE FROM ORDERS WHERE ID=1; DELETE FROM ORDERS_HIST WHERE ORDER_ID=1", SqlBuilder.BuildDeleteByPrimaryKeySql(order, false));
 			Assert.Equal("DELETE FROM ORDER_LINES WHERE ORDER_ID=1 ; DELETE FROM ORDER_NOTES WHERE ORDER_ID=1 ", SqlBuilder.BuildChildDeleteQueries(order));

@@ -85,7 +85,7 @@ namespace GALRENO.Persistence.QueryObjects
 				}
 				catch(Exception)
 				{
-					strUpdateSql = null;
+					throw;
 				}
 			}
 			return strUpdateSql;
