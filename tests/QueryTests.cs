@@ -47,6 +47,17 @@ namespace GALRENO.Persistence.Tests
 			expression.AppendInPredicate("ID", new[] { "1", "4" });
 			expression.AppendIsNullPredicate("PRICE");
 			Assert.Equal(new[] { "Delta" }, namesOf(Session.RetrieveObjectList(SelectStatementBuilder.BuildStatement(typeof(Order), expression), typeof(Order))));
+
+			expression = new Expression();
+			expression.GroupingLevel = ExpressionGroupingLevel.GroupWithPrevious;
+			expression.AppendBasicPredicate("ACTIVE", ValueComparisonOperator.EqualTo, "'Y'");
+			Expression eitherName = new Expression();
+			eitherName.AppendBasicPredicate("NAME", ValueComparisonOperator.EqualTo, "'Alpha'");
+			BasicPredicate orBeta = new BasicPredicate("NAME", ValueComparisonOperator.EqualTo, "'Beta'");
+			orBeta.RelationshipWithPreviousPredicate = CombinationOperator.Or;
+			eitherName.AddPredicate(orBeta);
+			expression.AppendANDExpression(eitherName);
+			Assert.Equal(new[] { "Alpha" }, namesOf(Session.RetrieveObjectList(SelectStatementBuilder.BuildStatement(typeof(Order), expression), typeof(Order))));
 		}
 
 		[Fact]
@@ -59,6 +70,13 @@ namespace GALRENO.Persistence.Tests
 
 			Order group = (Order)Assert.Single(Session.RetrieveObjectList(statement, typeof(Order)));
 			Assert.Equal("Y", group.Active.ToString());
+
+			statement = new SelectStatement();
+			statement.SelectTableList.AddTableName("ORDERS");
+			statement.SelectColumnList.AddColumns(new[] { "ACTIVE", "NAME" });
+			statement.AppendGroupBy("ACTIVE", "COUNT(*) = 1");
+			statement.AppendGroupBy("NAME", "MIN(ID) > 1");
+			Assert.Equal(new[] { "Beta", "Delta", "Gamma" }, namesOf(Session.RetrieveObjectList(statement, typeof(Order))).OrderBy(n => n));
 		}
 
 		[Fact]
