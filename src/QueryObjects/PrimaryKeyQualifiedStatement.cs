@@ -57,10 +57,9 @@ namespace GALRENO.Persistence.QueryObjects
 
 			bool bFirstOne = true;
 	
-			string strColumnName;
 			string strValue = null;
 	
-			bool bAllAreNull = false;
+			bool bAnyHasValue = false;
 			if(aPrimaryKeyMemberMaps.Length == 0)
 			{
 				throw new ORMetadata.ORMetadataException("No primary key membermaps exist for table " + strTableName + ".");	
@@ -79,7 +78,7 @@ namespace GALRENO.Persistence.QueryObjects
 					strValue = ValueMapper.ObjectValueToSqlFormattedString(m_domainObject, i_memberMap);
 					if(strValue != "NULL")
 					{
-						bAllAreNull = true;
+						bAnyHasValue = true;
 						if(!bFirstOne)
 						{
 							strWhereClause += " AND ";
@@ -88,8 +87,7 @@ namespace GALRENO.Persistence.QueryObjects
 						{
 							bFirstOne = false;
 						}
-						strColumnName = ValueMapper.ObjectValueToSqlFormattedString(m_domainObject, i_memberMap);
-						strWhereClause += i_memberMap.ColumnName + "=" + strColumnName;
+						strWhereClause += i_memberMap.ColumnName + "=" + strValue;
 					}
 					else
 					{
@@ -101,7 +99,7 @@ namespace GALRENO.Persistence.QueryObjects
 				}
 			}
             
-			if(!bAllAreNull)
+			if(!bAnyHasValue)
 			{
 				throw new ORMetadata.ORMetadataException("A primary key qualified sql statement could not be generated as none of the primary key members hold a value.");
 			}
