@@ -36,7 +36,7 @@ namespace GALRENO.Persistence.QueryObjects
             get
             {
                 string[] saColumns = new string[m_scolColumns.Count];
-                m_scolColumns.CopyTo(saColumns, (int) 0);
+                m_scolColumns.CopyTo(saColumns, 0);
                 return saColumns;
             }
         }

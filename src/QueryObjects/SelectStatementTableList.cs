@@ -45,7 +45,7 @@ namespace GALRENO.Persistence.QueryObjects
             get 
             {
                 string[] saTables = new string[m_scolTables.Count];
-                m_scolTables.CopyTo(saTables, (int) 0);
+                m_scolTables.CopyTo(saTables, 0);
                 return saTables;
             }
         }
