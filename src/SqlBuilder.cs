@@ -98,10 +98,10 @@ namespace GALRENO.Persistence
 
 			string strSql = null;
 
-			bool bParentKeysAreAllNull = 
+			bool bHasNullParentKey = 
 				objectRef.DoKeyMappingsHaveNullParentKey(parentDomainObject, parentClassMap);
 				
-			if (!bParentKeysAreAllNull == true)
+			if (!bHasNullParentKey == true)
 			{
 				string whereClause = null;
 				
@@ -148,10 +148,10 @@ namespace GALRENO.Persistence
 					{
 						whereClause = "WHERE ";
 
-						bool bParentKeysAreAllNull = 
+						bool bHasNullParentKey = 
 							objectRef.DoKeyMappingsHaveNullParentKey(parentDomainObject, parentClassMap);
 
-						if (!bParentKeysAreAllNull == true)
+						if (!bHasNullParentKey == true)
 						{
 							if (boolIsFirst == false)
 							{
