@@ -1146,12 +1146,12 @@ namespace GALRENO.Persistence
 			Type typeObjRef = objRef.Type;
 
 			// Get the ClassToDbMap for the child "data struct" class
-			ClassToDbMap classMapOrtRef = ORMetadataServer.GetClassToDbMap(typeObjRef);
+			ClassToDbMap classMapObjRef = ORMetadataServer.GetClassToDbMap(typeObjRef);
 			
 			SelectStatement selectChildStatement = new SelectStatement();
-			string strWhereClause = objRef.BuildChildObjectWhereClause(parentObj, parentClassMap, classMapOrtRef);
+			string strWhereClause = objRef.BuildChildObjectWhereClause(parentObj, parentClassMap, classMapObjRef);
 			selectChildStatement.SearchCondition = new SearchByFreeSql(strWhereClause);
-			selectChildStatement.LoadColumnAndTableListsFromClassMap(classMapOrtRef);
+			selectChildStatement.LoadColumnAndTableListsFromClassMap(classMapObjRef);
 
 			if (objRef is OneToManyObjectReference)
 			{
@@ -1314,10 +1314,10 @@ namespace GALRENO.Persistence
 			{		
 				try 
 				{
-					int intOridinal = adoReader.GetOrdinal(mcm.ColumnName);
-					if (!adoReader.IsDBNull(intOridinal))
+					int intOrdinal = adoReader.GetOrdinal(mcm.ColumnName);
+					if (!adoReader.IsDBNull(intOrdinal))
 					{
-						object dbValue = adoReader.GetValue(intOridinal);
+						object dbValue = adoReader.GetValue(intOrdinal);
 						ValueMapper.SetObjectValueFromDatabaseValue(obj, dbValue, mcm);
 					}
 				}
